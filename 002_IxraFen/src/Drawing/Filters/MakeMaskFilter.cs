@@ -1,0 +1,50 @@
+using System.Drawing;
+using AForge.Imaging.Filters;
+
+namespace IxraFen.Drawing.Filters {
+	public class MakeMaskFilter : DrawFilter {
+		public MakeMaskFilter() {
+			Name = "makemask";
+			Accumulated = false;
+		}
+
+		public override void ChangeValue(params object[] pValues) {
+		}
+
+		public override void AddFilterValue(DrawFilter pFilter) {
+		}
+
+		public override void CopyFilter(DrawFilter pFilter) {
+		}
+
+		/// <summary>
+		/// An Intersect with a fully black image of the same size turns every pixel black, leaving
+		/// a flat silhouette.
+		/// </summary>
+		public override Bitmap Apply(Bitmap pImage) {
+			if(Enabled) {
+				Bitmap lImageSource = AForge.Imaging.Image.Clone(new Bitmap(pImage.Width, pImage.Height), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+				using(Graphics g = Graphics.FromImage(lImageSource)) {
+					g.FillRectangle(new SolidBrush(Color.Black), new Rectangle(0, 0, lImageSource.Width, lImageSource.Height));
+				}
+
+				new Intersect(lImageSource).ApplyInPlace(pImage);
+			}
+			return pImage;
+		}
+
+		public override DrawFilter Clone() {
+			MakeMaskFilter lNew = new MakeMaskFilter(); //we do not want to copy the Enabled value
+
+			return lNew;
+		}
+
+		public override void KeepTempValue() {
+			//none
+		}
+
+		public override void CleanTempValue() {
+			//none
+		}
+	}
+}
