@@ -5,11 +5,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 using Svg;
-using AForge.Imaging;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Runtime.Serialization.Formatters.Binary;
-using IxraFen.Data;
 using System.Runtime.InteropServices;
 
 namespace IxraFen.Drawing
@@ -527,7 +525,7 @@ namespace IxraFen.Drawing
                 if ((element as SvgVisualElement).Stroke != new SvgColourServer(Color.Transparent))
                     (element as SvgVisualElement).Stroke = new SvgColourServer(replaceColor);
 
-                pPathList.Add((element as SvgVisualElement).Path);
+                pPathList.Add((element as SvgVisualElement).Path(null));
             }
             // Recurses through all descendants, so nested groups are recoloured as well.
             foreach (var vChildElement in element.Children)
