@@ -10,16 +10,12 @@ namespace AForge.Imaging
     public static class Image
     {
         /// <summary>
-        /// A copy of the bitmap in the given pixel format.
+        /// A copy of the bitmap in the given pixel format. No Graphics is made on the copy, so
+        /// libgdiplus can still turn and flip it in place (RotateFlip).
         /// </summary>
         public static Bitmap Clone(Bitmap source, PixelFormat format)
         {
-            Bitmap copy = new Bitmap(source.Width, source.Height, format);
-            using (Graphics g = Graphics.FromImage(copy))
-            {
-                g.DrawImage(source, new Rectangle(0, 0, source.Width, source.Height));
-            }
-            return copy;
+            return source.Clone(new Rectangle(0, 0, source.Width, source.Height), format);
         }
 
         /// <summary>

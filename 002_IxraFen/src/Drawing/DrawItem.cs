@@ -408,10 +408,11 @@ namespace IxraFen.Drawing
             }
             set
             {
-                // Marking the item as a shape immediately recolours the draw copy. The cached
-                // image is not cleared here.
+                // Marking the item as a shape immediately recolours the draw copy, and the cached
+                // image is rebuilt so the change shows.
                 _IsShape = value;
                 InitSVG();
+                RefreshStaticImage();
             }
         }
         public bool AllowClick { get => _AllowClick; set => _AllowClick = value; }
@@ -450,22 +451,30 @@ namespace IxraFen.Drawing
         }
 
         /// <summary>
-        /// The bitmap is 2 pixels larger than the document, and the path is shifted by the viewBox
-        /// origin, so the outline lines up with the cropped drawing.
+        /// The outline is drawn in pColor, pStrokeSize wide, at the original size, an explicit
+        /// positive width and height, or else the current draw size. The bitmap is 2 pixels larger
+        /// than that size, and the path is shifted by the viewBox origin and scaled to the size, so
+        /// the outline lines up with the cropped drawing.
         /// </summary>
         public Bitmap GetStrokeImage(Color pColor, bool pUseOriginalSize = true, float pWidth = 0, float pHeight = 0, int pStrokeSize = 3)
         {
-            Bitmap vNewBitmap = new Bitmap(Convert.ToInt32(this.SVGDocument.Width + 2), Convert.ToInt32(this.SVGDocument.Height + 2));
+            SizeF vSize = new SizeF(this.SVGDocument.Width, this.SVGDocument.Height);
+            if (pUseOriginalSize)
+                vSize = new SizeF(this.SVGOriDocument.Width, this.SVGOriDocument.Height);
+            else if (pWidth > 0 && pHeight > 0)
+                vSize = new SizeF(pWidth, pHeight);
+            Bitmap vNewBitmap = new Bitmap(Convert.ToInt32(vSize.Width + 2), Convert.ToInt32(vSize.Height + 2));
             using (Graphics vG = Graphics.FromImage(vNewBitmap))
             {
                 Matrix vM = new Matrix();
+                vM.Scale(vSize.Width / this.SVGDocument.ViewBox.Width, vSize.Height / this.SVGDocument.ViewBox.Height);
                 vM.Translate(-this.SVGDocument.ViewBox.MinX, -this.SVGDocument.ViewBox.MinY);
                 var vPath = this.SVGDocument.Path.Clone() as GraphicsPath;
                 vPath.Transform(vM);
                 vG.InterpolationMode = InterpolationMode.HighQualityBicubic;
                 vG.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SystemDefault;
                 vG.SmoothingMode = SmoothingMode.AntiAlias;
-                vG.DrawPath(new Pen(Color.Blue, 1), vPath);
+                vG.DrawPath(new Pen(pColor, pStrokeSize), vPath);
             }
             return vNewBitmap;
         }
@@ -678,6 +687,7 @@ namespace IxraFen.Drawing
             SVGStaticImageList.Clear();
         }
 
+        [Serializable]
         public class DrawImageLayer
         {
             public Bitmap Image = null;
@@ -740,6 +750,12 @@ namespace IxraFen.Drawing
                     g.DrawImage(this.SVGStaticImage, Rectangle.Round(vArea), 0, 0, vArea.Width, vArea.Height, GraphicsUnit.Pixel, GetImageAttribute(this.Opacity));
                     DrawLayer(g, ImageLayerType.Upper, vArea);
                 }
+            }
+            else if (this.SourceImage != null)
+            {
+                // An item made from a bitmap has no SVG document and draws its picture instead.
+                RectangleF vArea = pCustomDrawArea != RectangleF.Empty ? pCustomDrawArea : this.Area;
+                g.DrawImage(this.SourceImage, Rectangle.Round(vArea), 0, 0, this.SourceImage.Width, this.SourceImage.Height, GraphicsUnit.Pixel, GetImageAttribute(this.Opacity));
             }
             // The caption box is filled over whatever was drawn above. It uses white when no
             // BackColor is set and appends Description on a second line.

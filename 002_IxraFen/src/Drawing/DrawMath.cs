@@ -29,7 +29,7 @@ namespace IxraFen.Drawing {
 		public static PointF Rotate(int angle, PointF O, PointF offset) {
 			//rotate point of an angle around defined center
 			double radOfAngle = DegreeToRadian(angle);
-			O = new PointF(offset.X - O.X, offset.Y - O.Y);
+			O = new PointF(O.X - offset.X, O.Y - offset.Y);
 			PointF rO = new PointF((float)(O.X * Math.Cos(radOfAngle) - O.Y * Math.Sin(radOfAngle)), (float)(O.X * Math.Sin(radOfAngle) + O.Y * Math.Cos(radOfAngle)));
 			rO = new PointF(rO.X + offset.X, rO.Y + offset.Y);
 			return rO;

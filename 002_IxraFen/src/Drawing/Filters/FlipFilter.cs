@@ -6,6 +6,7 @@ namespace IxraFen.Drawing.Filters {
 	/// Flipping happens to the drawn bitmap after the other filters, through ApplyAfterFilter, and
 	/// not through Apply.
 	/// </summary>
+	[System.Serializable]
 	public class FlipFilter : DrawFilter {
 		public RotateFlipType Value = RotateFlipType.RotateNoneFlipNone;
 

@@ -5,6 +5,7 @@ namespace IxraFen.Drawing.Filters {
 	/// <summary>
 	/// The hue is kept in the range -180 to 180 degrees.
 	/// </summary>
+	[System.Serializable]
 	public class HueFilter : DrawFilter {
 		public int Value = 0;
 

@@ -2,6 +2,7 @@ using System.Drawing;
 using AForge.Imaging.Filters;
 
 namespace IxraFen.Drawing.Filters {
+	[System.Serializable]
 	public class LightnessFilter : DrawFilter {
 		public int Value = 0;
 
@@ -29,8 +30,7 @@ namespace IxraFen.Drawing.Filters {
 		}
 
 		public override void CopyFilter(DrawFilter pFilter) {
-			// Unlike AddFilterValue, this adds onto the current Value.
-			Value += (pFilter as LightnessFilter).Value;
+			Value = (pFilter as LightnessFilter).Value;
 			if(Value < -255) Value = -255;
 			if(Value > 255) Value = 255;
 		}

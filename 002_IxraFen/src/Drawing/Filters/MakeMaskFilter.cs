@@ -2,6 +2,7 @@ using System.Drawing;
 using AForge.Imaging.Filters;
 
 namespace IxraFen.Drawing.Filters {
+	[System.Serializable]
 	public class MakeMaskFilter : DrawFilter {
 		public MakeMaskFilter() {
 			Name = "makemask";

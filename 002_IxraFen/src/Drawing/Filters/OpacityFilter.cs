@@ -1,6 +1,7 @@
 using System.Drawing;
 
 namespace IxraFen.Drawing.Filters {
+	[System.Serializable]
 	public class OpacityFilter : DrawFilter {
 
 		//min = 0 / 100 = max

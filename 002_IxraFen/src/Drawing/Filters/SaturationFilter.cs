@@ -3,6 +3,7 @@ using AForge.Imaging.Filters;
 
 namespace IxraFen.Drawing.Filters
 {
+	[System.Serializable]
 	public class SaturationFilter : DrawFilter {
 		public int Value = 0;
 
@@ -30,8 +31,7 @@ namespace IxraFen.Drawing.Filters
 		}
 
 		public override void CopyFilter(DrawFilter pFilter) {
-			// Unlike AddFilterValue, this adds onto the current Value.
-			Value += (pFilter as SaturationFilter).Value;
+			Value = (pFilter as SaturationFilter).Value;
 			if(Value < -100) Value = -100;
 			if(Value > 100) Value = 100;
 		}

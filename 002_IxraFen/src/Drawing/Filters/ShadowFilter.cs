@@ -3,6 +3,7 @@ using AForge.Imaging.Filters;
 using System;
 
 namespace IxraFen.Drawing.Filters {
+	[System.Serializable]
 	public class ShadowFilter : DrawFilter {
 		public Color Value = Color.Empty;
 
@@ -65,10 +66,11 @@ namespace IxraFen.Drawing.Filters {
 		/// </summary>
 		public override void Apply(DrawItem pDrawItem) {
 			if(Enabled) {
-				_ShadowImage = pDrawItem.GetShadowImage(Value, true, 0, 0);
+				// A 32bpp ARGB copy, as DrawImage takes of its own drawing, so it can be flipped in place.
+				_ShadowImage = AForge.Imaging.Image.Clone(pDrawItem.GetShadowImage(Value, true, 0, 0), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 				pDrawItem.Filters.ForEach(_Filter => {
 					if(_Filter is FlipFilter) {
-						(_Filter as FlipFilter).ApplyAfterDrawImage(_ShadowImage, null, RectangleF.Empty, 1.0f, null);
+						(_Filter as FlipFilter).ApplyAfterFilter(_ShadowImage, null, RectangleF.Empty, 1.0f, null);
 					}
 				});
 			}

@@ -4,6 +4,7 @@ using System;
 using IxraFen;
 
 namespace IxraFen.Drawing.Filters {
+	[System.Serializable]
 	public class StrokeFilter : DrawFilter {
 		public Color Value = Color.Black;
 
