@@ -44,6 +44,7 @@ namespace IxraFen.Drawing
             this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.DrawCavnvas_MouseDown);
             this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.DrawCavnvas_MouseMove);
             this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.DrawCavnvas_MouseUp);
+            this.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(this.DrawCavnvas_PreviewKeyDown);
             this.ResumeLayout(false);
 
         }

@@ -751,9 +751,8 @@ namespace IxraFen.Drawing
 
         private void DrawCavnvas_Paint(object sender, PaintEventArgs e)
         {
-            // MaxCanvasSize is rebuilt from scratch on every paint. It holds the largest single
-            // item width and the largest single item height, each taken separately, not the extent
-            // of all items together.
+            // MaxCanvasSize is rebuilt from scratch on every paint. It holds the extent of all drawn
+            // items together, measured from the board's top-left corner.
             MaxCanvasSize = SizeF.Empty;
 
             e.Graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
@@ -804,10 +803,7 @@ namespace IxraFen.Drawing
                             // positions are shifted by the board origin.
                             _Unit.DrawImage(_BoardTargetBitmapGraphic, new RectangleF(_Unit.GetArea().X - _BoardRect.X, _Unit.GetArea().Y - _BoardRect.Y, _Unit.GetArea().Width, _Unit.GetArea().Height));
 
-                            if (_Unit.Area.Width > this.MaxCanvasSize.Width)
-                                this.MaxCanvasSize = new SizeF(_Unit.Area.Width, this.MaxCanvasSize.Height);
-                            if (_Unit.Area.Height > this.MaxCanvasSize.Height)
-                                this.MaxCanvasSize = new SizeF(this.MaxCanvasSize.Width, _Unit.Area.Height);
+                            this.MaxCanvasSize = new SizeF(Math.Max(this.MaxCanvasSize.Width, _Unit.Area.Right - _BoardRect.X), Math.Max(this.MaxCanvasSize.Height, _Unit.Area.Bottom - _BoardRect.Y));
                         }
                         else if (String.IsNullOrEmpty(_Unit.Group) == false && _Unit.Sizing == true)
                         {
@@ -953,7 +949,7 @@ namespace IxraFen.Drawing
             });
             var _NewSelectedList =
                 from _Unit in _SortedSelectedList
-                orderby _Unit.Key
+                orderby int.Parse(_Unit.Key)
                 select _Unit.Value;
             return _NewSelectedList.ToList<DrawItem>();
         }
@@ -1450,6 +1446,8 @@ namespace IxraFen.Drawing
 
                     if (_DownPointRect.Height <= UnitMinSize.Height)
                         _DownPointRect.Height = UnitMinSize.Height;
+
+                    AddUnitFromArea(_DownPointRect, "", -1);
                 }//if (UnitCreateType == CreateType.Single)
                 else if (UnitCreateType == CreateType.Grid)
                 {
@@ -1480,7 +1478,7 @@ namespace IxraFen.Drawing
                         _NewX = _DownPointRect.Left;
                         for (Int32 _ColIndex = 0; _ColIndex < GridColumnRowCount.ColumnCount; _ColIndex++)
                         {
-
+                            AddUnitFromArea(new RectangleF(_NewX, _NewY, _UnitWidth, _UnitHeight), _NewGroupIndex.ToString(), _UnitIndex++);
                             _NewX += _UnitWidth;
                         }//for (Int32 _ColIndex = 0; _ColIndex < GridColumnRowCount.ColumnCount; _ColIndex++)
                         _NewY += _UnitHeight;
@@ -1492,6 +1490,20 @@ namespace IxraFen.Drawing
             }//if (_DownPointRect.Width > 0 && _DownPointRect.Height > 0)
             UnitCountChanged.Invoke(this, new EventArgs());
         }//private void CreateUnitFromSelectedArea()
+
+        /// <summary>
+        /// 以拖曳的範圍新增物件: the band is in screen pixels at CanvasScale, the item keeps it
+        /// unscaled, and with no picture it shows as its box.
+        /// </summary>
+        private void AddUnitFromArea(RectangleF pArea, string pGroup, int pGroupIndex)
+        {
+            DrawItem _Unit = new DrawItem();
+            _Unit.Area = new RectangleF(pArea.X / CanvasScale, pArea.Y / CanvasScale, pArea.Width / CanvasScale, pArea.Height / CanvasScale);
+            _Unit.Group = pGroup;
+            _Unit.GroupIndex = pGroupIndex;
+            _Unit.ShowBorder = true;
+            AddUnit(_Unit, false);
+        }
 
 
         /// <summary>
@@ -1844,14 +1856,13 @@ namespace IxraFen.Drawing
                     if (_NewRect1.Height < UnitMinSize.Height)
                         _NewRect1.Height = UnitMinSize.Height;
 
-                    FindForm().Text = _NewRect1.ToString();
                     if (_RowCount.Count > 0 && _ColCount.Count > 0)
                     {
                         _Left = _NewRect1.Left;
                         _Top = _NewRect1.Top;
                         Int32 _UnitCount = 1;
-                        float _Width = _NewRect1.Width / _RowCount.Count;
-                        float _Height = _NewRect1.Height / _ColCount.Count;
+                        float _Width = _NewRect1.Width / _ColCount.Count;
+                        float _Height = _NewRect1.Height / _RowCount.Count;
                         // Members are placed in GroupIndex order, left to right. The walk moves
                         // down a row after as many members as there are columns.
                         _ColUnit.ToList().ForEach(_Unit =>
