@@ -255,6 +255,10 @@ namespace memdb.controls
                 // next refresh.
                 if ((_button.Enabled) && (_button.ShortcutKey != Keys.None)) _ShortcutList[_button.ShortcutKey] = _button; 
             });
+            // The extra panel sits in the bar too and, added last and docked to Fill, takes the
+            // room between the left and the right buttons.
+            aButtonPanel.Controls.Add(aExtraPanel);
+            aExtraPanel.BringToFront();
         }
 
         private void editform_KeyDown(object sender, KeyEventArgs e)

@@ -66,9 +66,14 @@ namespace memdb.controls
                 // reset.
                 try
                 {
+                    // The row with the saved _auto_id is selected again where the table has one, so
+                    // the same record stays selected when the reload changes the order; otherwise
+                    // the old position is used.
+                    if (lastAutoId != -1)
+                        foreach (DataGridViewRow _GridRow in aMainGrid.Rows)
+                            if (_GridRow.DataBoundItem is DataRowView _View && Convert.ToInt64(_View.Row["_auto_id"]) == lastAutoId)
+                                lastRowIndex = _GridRow.Index;
                     aMainGrid.ClearSelection();
-                    // Selection is restored by position only; the saved _auto_id is not used to
-                    // find the same record again.
                     aMainGrid.Rows[lastRowIndex].Selected = true;
                     aMainGrid.FirstDisplayedScrollingRowIndex = lastRowIndex;
                     aMainGrid.Focus();
@@ -179,6 +184,7 @@ namespace memdb.controls
             if (pType == typeof(bool))
             {
                 DataGridViewCheckBoxColumn _col = new DataGridViewCheckBoxColumn();
+                _col.Name = pFieldName;
                 _col.DataPropertyName = pFieldName;
                 _col.HeaderText = pCaption;
                 aMainGrid.Columns.Add(_col);

@@ -137,7 +137,7 @@ namespace memdb.controls
                 int _Y = 30;
                 this._ButtonList.ForEach(delegate (button _button)
                 {
-                    if (_Index >= this.ColumnCount)
+                    if (_Index > 0 && _Index + _button.WidthCount > this.ColumnCount)
                     {
                         _Index = 0;
                         _X = this.getLeftPosition();
@@ -152,7 +152,7 @@ namespace memdb.controls
                     else
                     {
                         // A wide button covers WidthCount cells plus the gaps between them, e.g. 2
-                        // → 180 * 2 + 20 = 380. It still uses only one column slot when rows wrap.
+                        // → 180 * 2 + 20 = 380. It takes as many column slots as it covers.
                         _button.Width = this.ButtonWidth * _button.WidthCount + 20 * (_button.WidthCount - 1);
                     }
                     _X += _button.Width + 20;
@@ -167,7 +167,7 @@ namespace memdb.controls
                             this._ShortcutList[_button.ShortcutKey] = _button;
                         }
                     }
-                    _Index++;
+                    _Index += _button.WidthCount;
                 });
                 // Bottom is measured inside the panel, so the title height and a 20 px margin are
                 // added. With two rows: 30 + 120 + 90 + 45 + 20 = 305. The form only grows here
