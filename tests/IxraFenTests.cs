@@ -227,6 +227,7 @@ public class IxraFenTests
         Assert.Throws<NullReferenceException>(() => db.GetSystemDateTime());
         Assert.Throws<NullReferenceException>(() => db.BackupDatabase("design", "/tmp/design.bak"));
         Assert.Throws<NullReferenceException>(() => Code.GetCode(db, "order", "yyyyMM"));
+        Assert.Throws<NullReferenceException>(() => MultiLanguage.LoadLanguage(db));
     }
 
     [Fact]
