@@ -151,10 +151,14 @@ public class IxraFenTests
         Assert.Equal(EditType.All, right.GetEditType(free));
         Assert.Equal(SecurityType.Enabled, right.GetSecurityType(add));
 
+        Form form = new Form();
+        form.Controls.AddRange(new Control[] { add, delete, print, free });
+        form.Show();
+
         right.Refresh(EditType.Edit);
         Assert.True(add.Enabled);
         Assert.False(delete.Enabled);
-        Assert.False(Ui.Field<bool>(delete, "is_visible"));
+        Assert.False(delete.Visible);
         Assert.True(print.Enabled);
         Assert.False(free.Enabled);
 
@@ -163,7 +167,8 @@ public class IxraFenTests
         Assert.False(add.Enabled);
         UserRight.UserRightRefreshRequest(null, new UserRight.UserRightRefreshRequestArgs(EditType.All));
         Assert.True(add.Enabled && delete.Enabled);
-        Assert.True(Ui.Field<bool>(delete, "is_visible"));
+        Assert.True(delete.Visible);
+        form.Dispose();
     }
 
     class DropDownService : IServiceProvider, IWindowsFormsEditorService

@@ -22,11 +22,6 @@ static class Ui
         throw new MissingMethodException(pTarget.GetType().Name, pMethod);
     }
 
-    public static T Field<T>(object pTarget, string pField)
-    {
-        return (T)pTarget.GetType().GetField(pField, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pTarget);
-    }
-
     public static Form Host(Control pControl, int pWidth = 400, int pHeight = 300)
     {
         Form f = new Form();
