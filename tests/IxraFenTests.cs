@@ -262,7 +262,7 @@ public class IxraFenTests
     }
 
     [Fact]
-    public void WindowWrapperOwnsADialog()
+    public void WindowWrapperGivesTheHandleAsAWindow()
     {
         using (Form owner = new Form())
         {
