@@ -44,6 +44,16 @@ public class MemdbControlsTests
 
         n.Text = "abc";
         Assert.Equal("0", n.Text);
+
+        // The 0 left by emptying the box is replaced by what is typed next, and the caret stays
+        // at the end after the sign is toggled.
+        using (Ui.Host(n))
+        {
+            n.Text = "12";
+            n.SelectionStart = 2;
+            Ui.Type(n, "\b\b7-4");
+            Assert.Equal("-74", n.Text);
+        }
         n.SetValue("x", "0.0");
         Assert.Equal("0.0", n.Text);
     }
@@ -141,6 +151,7 @@ public class MemdbControlsTests
             g.ReloadDataRequest += (s, e) => g.SetDataTable(new DataView(table, "", sort, DataViewRowState.CurrentRows));
             g.ReloadData();
             Assert.Equal(10L, ((DataRowView)view.SelectedRows[0].DataBoundItem)["_auto_id"]);
+            Assert.Equal(10L, g.GetDataRow()["_auto_id"]);
 
             // Without an _auto_id the old position is selected again.
             table.Columns.Remove("_auto_id");
@@ -155,7 +166,10 @@ public class MemdbControlsTests
     public void EditFormHandsItsPanelsToTheButtonAndShowsTheExtraControl()
     {
         editform form = new editform();
-        TextBox content = new TextBox();
+        // The input sits inside a UserControl, as an editform's content often does.
+        UserControl content = new UserControl();
+        TextBox box = new TextBox();
+        content.Controls.Add(box);
         numberinput search = new numberinput();
         Label extra = new Label { Text = "extra" };
         form.AddContent(content);
@@ -199,10 +213,10 @@ public class MemdbControlsTests
 
             // The focused input is highlighted and gets its colour back when it loses the focus.
             Color own = SystemColors.Window;
-            Assert.True(content.Focused);
-            Assert.NotEqual(own, content.BackColor);
+            Assert.True(box.Focused);
+            Assert.NotEqual(own, box.BackColor);
             form.ActiveControl = search;
-            Assert.Equal(own, content.BackColor);
+            Assert.Equal(own, box.BackColor);
             Assert.NotEqual(own, search.BackColor);
         }
     }

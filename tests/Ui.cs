@@ -32,6 +32,18 @@ static class Ui
         return f;
     }
 
+    /// <summary>
+    /// Types each character, Backspace included, as the character message a key press sends.
+    /// </summary>
+    public static void Type(Control pControl, string pKeys)
+    {
+        foreach (char c in pKeys)
+        {
+            Message m = Message.Create(pControl.Handle, 0x102, (IntPtr)c, IntPtr.Zero);
+            Call(pControl, "WndProc", m);
+        }
+    }
+
     public static void Mouse(Control pControl, string pEvent, int pX, int pY, int pDelta = 0)
     {
         Call(pControl, pEvent, new MouseEventArgs(MouseButtons.Left, 1, pX, pY, pDelta));

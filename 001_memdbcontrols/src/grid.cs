@@ -66,13 +66,14 @@ namespace memdb.controls
                 // reset.
                 try
                 {
-                    // The row with the saved _auto_id is selected again where the table has one, so
-                    // the same record stays selected when the reload changes the order; otherwise
-                    // the old position is used.
+                    // The row with the saved _auto_id is made current and selected again where the
+                    // table has one, so the same record stays selected when the reload changes the
+                    // order; otherwise the old position is used.
                     if (lastAutoId != -1)
                         foreach (DataGridViewRow _GridRow in aMainGrid.Rows)
                             if (_GridRow.DataBoundItem is DataRowView _View && Convert.ToInt64(_View.Row["_auto_id"]) == lastAutoId)
                                 lastRowIndex = _GridRow.Index;
+                    aMainGrid.CurrentCell = aMainGrid.Rows[lastRowIndex].Cells[aMainGrid.CurrentCell != null ? aMainGrid.CurrentCell.ColumnIndex : 0];
                     aMainGrid.ClearSelection();
                     aMainGrid.Rows[lastRowIndex].Selected = true;
                     aMainGrid.FirstDisplayedScrollingRowIndex = lastRowIndex;

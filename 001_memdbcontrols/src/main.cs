@@ -40,7 +40,7 @@ namespace memdb.controls
                     Color _BackColor = _Control.BackColor;
                     _Control.Enter += (x, y) => _Control.BackColor = HighlightColor;
                     _Control.Leave += (x, y) => _Control.BackColor = _BackColor;
-                    if (pForm.ActiveControl == _Control) _Control.BackColor = HighlightColor;
+                    if (_Control.Focused) _Control.BackColor = HighlightColor;
                 }
                 AddHighlight(pForm, _Control.Controls);
             }

@@ -51,6 +51,7 @@ namespace memdb.controls
                     this.Text = this.Text.Replace("-", "");
                 else
                     this.Text = "-" + this.Text.Replace("-", "");
+                this.SelectionStart = this.Text.Length;
             }
             else
             {
@@ -73,6 +74,8 @@ namespace memdb.controls
             {
                 // Setting base.Text raises this handler again, but "0" parses, so it stops there.
                 base.Text = "0";
+                // The 0 stands for an empty box and is selected, so what is typed next replaces it.
+                this.SelectAll();
             }
         }
     }
