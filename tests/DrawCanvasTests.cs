@@ -165,6 +165,13 @@ public class DrawCanvasTests
         using (Graphics g = Graphics.FromImage(screen))
             Ui.Call(canvas, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, 500, 400)));
         Assert.Equal(0, canvas.GetBoardImage().GetPixel(300, 300).A);
+
+        // A smaller board is centred, its corner at (70, 60); a box stands at its board position.
+        canvas.BoardSize = new Size(360, 280);
+        Box(canvas, 100, 100, 80, 60).ShowBorder = true;
+        using (Graphics g = Graphics.FromImage(screen))
+            Ui.Call(canvas, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, 500, 400)));
+        Assert.Equal(Color.Black.ToArgb(), canvas.GetBoardImage().GetPixel(30, 70).ToArgb());
     }
 
     [Fact]
@@ -226,5 +233,11 @@ public class DrawCanvasTests
         Assert.Equal(50, ((LightnessFilter)a.Filters.Single()).Value);
         Assert.Equal(50, ((LightnessFilter)b.Filters.Single()).Value);
         Assert.Empty(c.Filters);
+
+        // Each item keeps its own filter, so a later change to one item leaves the other alone.
+        canvas.ApplyFilter(new HueFilter(60));
+        canvas.SelectedDrawItems.Remove(b);
+        canvas.ApplyFilter(new HueFilter(-120));
+        Assert.Equal(60, b.Filters.OfType<HueFilter>().Single().Value);
     }
 }

@@ -149,6 +149,12 @@ public class DrawItemTests
         // The bar's right edge lies at x 10 + 202; the stroke reaches past it.
         Color edge = board.GetPixel(213, 30);
         Assert.True(edge.G > 200 && edge.R < 60 && edge.B < 60, edge.ToString());
+
+        // Flipped, the red block stands at the right and the stroke goes round it there.
+        item.AddFilter(new FlipFilter(RotateFlipType.RotateNoneFlipX));
+        board = Draw(item);
+        Assert.Equal(Color.Lime.ToArgb(), board.GetPixel(152, 90).ToArgb());
+        Assert.Equal(0, board.GetPixel(74, 90).A);
     }
 
     [Fact]
@@ -184,6 +190,7 @@ public class DrawItemTests
         DrawItem motif = NewMotif();
         motif.AddFilter(new ShadowFilter(Color.Black, 50, 90, 10));
         motif.AddFilter(new HueFilter(90));
+        motif.AddFilter(new StrokeFilter(Color.Lime, 100, 0, 0));
         Draw(motif);
         Assert.NotEmpty(motif.SVGStaticImageList);
         Bitmap picture = new Bitmap(4, 4);
@@ -199,6 +206,12 @@ public class DrawItemTests
         Assert.IsType<ShadowFilter>(restored[0].Filters[0]);
         Assert.Equal(90, ((HueFilter)restored[0].Filters[1]).Value);
         Assert.Equal(motif.SVGStaticImageList.Count, restored[0].SVGStaticImageList.Count);
+        restored[0].ResolveImage();
+        Assert.Equal(Bar(Draw(motif), motif), Bar(Draw(restored[0]), restored[0]));
+
+        // A filter change drops the drawn layers, and the item is still saved.
+        motif.AddFilter(new HueFilter(30));
+        Assert.NotEqual("", Serial.Serialize(motif));
         Assert.Null(restored[1].SourceImage);
         restored[1].ResolveImage();
         Assert.Equal(Color.Lime.ToArgb(), restored[1].SourceImage.GetPixel(1, 1).ToArgb());

@@ -35,6 +35,8 @@ public class IxraFenTests
         Bitmap image = new Bitmap(100, 50);
         image.SetResolution(96, 96);
         Assert.Equal(new Size(111, 93), DrawMath.RotateImage(image, 30, true).Size);
+        Assert.Equal(new Size(111, 81), DrawMath.RotateImage(image, 200, true).Size);
+        Assert.Equal(new Size(50, 100), DrawMath.RotateImage(image, 270, true).Size);
         Assert.Equal(new Size(100, 50), DrawMath.RotateImage(image, 30).Size);
     }
 

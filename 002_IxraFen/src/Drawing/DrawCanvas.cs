@@ -1984,10 +1984,11 @@ namespace IxraFen.Drawing
         #region ApplyFilter
         public void ApplyFilter(DrawFilter pFilter)
         {
-            // The filter is applied to a copy of the selection list.
+            // The filter is applied to a copy of the selection list, and each item gets its own
+            // copy of the filter.
             GetSelectedUnit().ForEach(_Unit =>
             {
-                _Unit.AddFilter(pFilter, false);
+                _Unit.AddFilter(pFilter.Clone(), false);
             });
         }
         #endregion ApplyFilter

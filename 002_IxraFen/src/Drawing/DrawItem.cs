@@ -657,6 +657,22 @@ namespace IxraFen.Drawing
                     SourceImage = new Bitmap(vStream);
                 }
             }
+            // The SVG documents are rebuilt from SVGSource and cropped as the file constructor
+            // does; the restored area is kept.
+            if (!string.IsNullOrEmpty(SVGSource))
+            {
+                this.SVGOriDocument = OpenSVG(SVGSource);
+                this.SVGDocument = OpenSVG(SVGSource);
+                this.SVGShadowDocument = OpenSVG(SVGSource);
+                this.SVGStrokeDocument = OpenSVG(SVGSource);
+            }
+        }
+
+        private SvgDocument OpenSVG(string pSource)
+        {
+            SvgDocument vDoc = SvgDocument.FromSvg<SvgDocument>(pSource);
+            AdjustViewBox(vDoc);
+            return vDoc;
         }
 
         /// <summary>
@@ -761,13 +777,15 @@ namespace IxraFen.Drawing
             // BackColor is set and appends Description on a second line.
             if (this.ShowBorder)
             {
+                // The box stands in the same area as the picture.
+                RectangleF vBox = pCustomDrawArea != RectangleF.Empty ? pCustomDrawArea : this._Area;
                 if (this.BackColor == Color.Empty)
                 {
-                    g.FillRectangle(new SolidBrush(Color.White), _Area.Left, _Area.Top, _Area.Width, _Area.Height);
+                    g.FillRectangle(new SolidBrush(Color.White), vBox.Left, vBox.Top, vBox.Width, vBox.Height);
                 }
                 else
                 {
-                    g.FillRectangle(new SolidBrush(this.BackColor), _Area.Left, _Area.Top, _Area.Width, _Area.Height);
+                    g.FillRectangle(new SolidBrush(this.BackColor), vBox.Left, vBox.Top, vBox.Width, vBox.Height);
                 }
                 if (!string.IsNullOrEmpty(this.Text))
                 {
@@ -777,9 +795,9 @@ namespace IxraFen.Drawing
                     var vStr = this.Text;
                     if (!string.IsNullOrEmpty(this.Description))
                         vStr += "\r\n" + this.Description;
-                    g.DrawString(vStr, new Font("Tahoma", 12), new SolidBrush(Color.Black), this._Area, vFormat);
+                    g.DrawString(vStr, new Font("Tahoma", 12), new SolidBrush(Color.Black), vBox, vFormat);
                 }
-                g.DrawRectangle(new Pen(Color.Black), Rectangle.Round(this._Area));
+                g.DrawRectangle(new Pen(Color.Black), Rectangle.Round(vBox));
             }
         }
 

@@ -58,7 +58,7 @@ namespace IxraFen.Drawing {
 				// With bNoClip the canvas grows to the bounding box of the rotated image. Example:
 				// 100x50 at 30 degrees gives 50*0.5 + 100*0.866 = 111 wide and 100*0.5 + 50*0.866
 				// = 93 tall.
-				double a = image.Width, b = image.Height, w = Math.Abs(angle), tur_w;
+				double a = image.Width, b = image.Height, w = Math.Abs(angle) % 180, tur_w;
 				if(w <= 90) {
 					tur_w = 0.0174532925 * w;
 					double sinus = Math.Sin(tur_w), cosinus = Math.Cos(tur_w);
@@ -68,8 +68,8 @@ namespace IxraFen.Drawing {
 					dy = (new_height - image.Height) / 2;
 
 				} else {
-					// Past 90 degrees the width and height terms swap. Angles past 180 are not
-					// reduced any further.
+					// Past 90 degrees the width and height terms swap. The bounding box repeats every
+					// 180 degrees, so the angle is reduced below 180 first.
 					w -= 90;
 					tur_w = 0.0174532925 * w;
 					double sinus = Math.Sin(tur_w), cosinus = Math.Cos(tur_w);

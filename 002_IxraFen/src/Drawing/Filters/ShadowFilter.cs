@@ -16,6 +16,7 @@ namespace IxraFen.Drawing.Filters {
 		public int Distance = 10;
 		public int Size = 10;
 
+		[System.NonSerialized]
 		private Bitmap _ShadowImage = null;
 
 		public ShadowFilter(Color pValue, int pOpacity, int pAngle, int pDistance) {

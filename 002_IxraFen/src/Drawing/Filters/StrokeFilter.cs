@@ -17,6 +17,7 @@ namespace IxraFen.Drawing.Filters {
 		public int Distance = 10;
 		public int Size = 10;
 
+		[System.NonSerialized]
 		private Bitmap _ShadowImage = null;
 
 		public StrokeFilter() {
@@ -63,13 +64,20 @@ namespace IxraFen.Drawing.Filters {
 		}
 
 		/// <summary>
-		/// The stroke image is built at the item's area size each time a drawing pass runs.
+		/// The stroke image is built at the item's area size each time a drawing pass runs, and
+		/// flipped like the item when the item has a FlipFilter.
 		/// </summary>
 		public override void Apply(DrawItem pDrawItem) {
 			if(Enabled) {
 				float tWidth = pDrawItem.Area.Width, tHeight = pDrawItem.Area.Height;
 				
-				_ShadowImage = pDrawItem.GetStrokeImage(Value, false, tWidth, tHeight, 5);
+				// A 32bpp ARGB copy, as ShadowFilter takes, so it can be flipped in place.
+				_ShadowImage = AForge.Imaging.Image.Clone(pDrawItem.GetStrokeImage(Value, false, tWidth, tHeight, 5), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+				pDrawItem.Filters.ForEach(_Filter => {
+					if(_Filter is FlipFilter) {
+						(_Filter as FlipFilter).ApplyAfterFilter(_ShadowImage, null, RectangleF.Empty, 1.0f, null);
+					}
+				});
 			}
 			base.Apply(pDrawItem);
 		}
