@@ -719,6 +719,8 @@ namespace IxraFen.Drawing
 
         public void DrawImage(Graphics g, RectangleF pCustomDrawArea)
         {
+            // A custom area, when given, takes the place of the item's own.
+            RectangleF vDrawArea = pCustomDrawArea != RectangleF.Empty ? pCustomDrawArea : this._Area;
             var vSVGDocument = this.SVGDocument;
             if (vSVGDocument != null)
             {
@@ -770,22 +772,19 @@ namespace IxraFen.Drawing
             else if (this.SourceImage != null)
             {
                 // An item made from a bitmap has no SVG document and draws its picture instead.
-                RectangleF vArea = pCustomDrawArea != RectangleF.Empty ? pCustomDrawArea : this.Area;
-                g.DrawImage(this.SourceImage, Rectangle.Round(vArea), 0, 0, this.SourceImage.Width, this.SourceImage.Height, GraphicsUnit.Pixel, GetImageAttribute(this.Opacity));
+                g.DrawImage(this.SourceImage, Rectangle.Round(vDrawArea), 0, 0, this.SourceImage.Width, this.SourceImage.Height, GraphicsUnit.Pixel, GetImageAttribute(this.Opacity));
             }
-            // The caption box is filled over whatever was drawn above. It uses white when no
-            // BackColor is set and appends Description on a second line.
+            // The caption box is filled over whatever was drawn above, in the same area. It uses
+            // white when no BackColor is set and appends Description on a second line.
             if (this.ShowBorder)
             {
-                // The box stands in the same area as the picture.
-                RectangleF vBox = pCustomDrawArea != RectangleF.Empty ? pCustomDrawArea : this._Area;
                 if (this.BackColor == Color.Empty)
                 {
-                    g.FillRectangle(new SolidBrush(Color.White), vBox.Left, vBox.Top, vBox.Width, vBox.Height);
+                    g.FillRectangle(new SolidBrush(Color.White), vDrawArea.Left, vDrawArea.Top, vDrawArea.Width, vDrawArea.Height);
                 }
                 else
                 {
-                    g.FillRectangle(new SolidBrush(this.BackColor), vBox.Left, vBox.Top, vBox.Width, vBox.Height);
+                    g.FillRectangle(new SolidBrush(this.BackColor), vDrawArea.Left, vDrawArea.Top, vDrawArea.Width, vDrawArea.Height);
                 }
                 if (!string.IsNullOrEmpty(this.Text))
                 {
@@ -795,9 +794,9 @@ namespace IxraFen.Drawing
                     var vStr = this.Text;
                     if (!string.IsNullOrEmpty(this.Description))
                         vStr += "\r\n" + this.Description;
-                    g.DrawString(vStr, new Font("Tahoma", 12), new SolidBrush(Color.Black), vBox, vFormat);
+                    g.DrawString(vStr, new Font("Tahoma", 12), new SolidBrush(Color.Black), vDrawArea, vFormat);
                 }
-                g.DrawRectangle(new Pen(Color.Black), Rectangle.Round(vBox));
+                g.DrawRectangle(new Pen(Color.Black), Rectangle.Round(vDrawArea));
             }
         }
 

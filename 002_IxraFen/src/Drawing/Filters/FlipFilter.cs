@@ -40,6 +40,20 @@ namespace IxraFen.Drawing.Filters {
 			pImage.RotateFlip(Value);
 		}
 
+		/// <summary>
+		/// A 32bpp ARGB copy of a layer image, as DrawImage takes of its own drawing, flipped in
+		/// place like the item by each of its FlipFilters.
+		/// </summary>
+		public static Bitmap FlipLikeItem(DrawItem pDrawItem, Bitmap pImage) {
+			Bitmap lImage = AForge.Imaging.Image.Clone(pImage, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			pDrawItem.Filters.ForEach(_Filter => {
+				if(_Filter is FlipFilter) {
+					(_Filter as FlipFilter).ApplyAfterFilter(lImage, null, RectangleF.Empty, 1.0f, null);
+				}
+			});
+			return lImage;
+		}
+
 		public override DrawFilter Clone() {
 			FlipFilter lNew = new FlipFilter(Value); //we do not want to copy the Enabled value
 

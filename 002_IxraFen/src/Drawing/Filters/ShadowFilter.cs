@@ -67,13 +67,7 @@ namespace IxraFen.Drawing.Filters {
 		/// </summary>
 		public override void Apply(DrawItem pDrawItem) {
 			if(Enabled) {
-				// A 32bpp ARGB copy, as DrawImage takes of its own drawing, so it can be flipped in place.
-				_ShadowImage = AForge.Imaging.Image.Clone(pDrawItem.GetShadowImage(Value, true, 0, 0), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-				pDrawItem.Filters.ForEach(_Filter => {
-					if(_Filter is FlipFilter) {
-						(_Filter as FlipFilter).ApplyAfterFilter(_ShadowImage, null, RectangleF.Empty, 1.0f, null);
-					}
-				});
+				_ShadowImage = FlipFilter.FlipLikeItem(pDrawItem, pDrawItem.GetShadowImage(Value, true, 0, 0));
 			}
 			base.Apply(pDrawItem);
 		}

@@ -71,13 +71,7 @@ namespace IxraFen.Drawing.Filters {
 			if(Enabled) {
 				float tWidth = pDrawItem.Area.Width, tHeight = pDrawItem.Area.Height;
 				
-				// A 32bpp ARGB copy, as ShadowFilter takes, so it can be flipped in place.
-				_ShadowImage = AForge.Imaging.Image.Clone(pDrawItem.GetStrokeImage(Value, false, tWidth, tHeight, 5), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-				pDrawItem.Filters.ForEach(_Filter => {
-					if(_Filter is FlipFilter) {
-						(_Filter as FlipFilter).ApplyAfterFilter(_ShadowImage, null, RectangleF.Empty, 1.0f, null);
-					}
-				});
+				_ShadowImage = FlipFilter.FlipLikeItem(pDrawItem, pDrawItem.GetStrokeImage(Value, false, tWidth, tHeight, 5));
 			}
 			base.Apply(pDrawItem);
 		}
