@@ -172,6 +172,14 @@ public class DrawCanvasTests
         using (Graphics g = Graphics.FromImage(screen))
             Ui.Call(canvas, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, 500, 400)));
         Assert.Equal(Color.Black.ToArgb(), canvas.GetBoardImage().GetPixel(30, 70).ToArgb());
+
+        // With the board alone shown, the picture outside the board is cut off on the screen.
+        canvas.ShowBoardOnly = true;
+        screen = new Bitmap(500, 400);
+        using (Graphics g = Graphics.FromImage(screen))
+            Ui.Call(canvas, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, 500, 400)));
+        Assert.Equal(0, screen.GetPixel(20, 20).A);
+        Assert.Equal(Color.White.ToArgb(), screen.GetPixel(140, 130).ToArgb());
     }
 
     [Fact]

@@ -64,6 +64,15 @@ public class DrawItemTests
         using (item.Scale(2))
             Assert.Equal(new RectangleF(20, 20, 206, 106), item.GetArea());
         Assert.Equal(new RectangleF(10, 10, 103, 53), item.GetArea());
+
+        // Drawn inside a zoom, the picture cached at the item's own size fills the zoomed area.
+        Draw(item);
+        using (item.Scale(2))
+        {
+            Bitmap zoomed = Draw(item);
+            Assert.Equal(192, zoomed.GetPixel(200, 30).B);
+            Assert.Equal(192, zoomed.GetPixel(40, 110).R);
+        }
     }
 
     [Fact]

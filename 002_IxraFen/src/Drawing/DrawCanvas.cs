@@ -775,6 +775,10 @@ namespace IxraFen.Drawing
 
             Graphics _BoardTargetBitmapGraphic = DrawBoardImage(TargetGraphic, _BoardRect);
 
+            // With the board alone shown, items are clipped to the board while they are drawn.
+            if (ShowBoardOnly)
+                TargetGraphic.IntersectClip(_BoardRect);
+
             // Every item runs InitDraw in its own pass before any item is drawn.
             _UnitMasterCollection.ForEach(_Unit =>
             {
@@ -2107,7 +2111,8 @@ namespace IxraFen.Drawing
                 // falls just outside it is repainted too. For example, a selection at (50, 40)
                 // sized 300×200 invalidates (-50, -60) sized 500×400.
                 _InvalidateRect = new RectangleF(_InvalidateRect.X - 100, _InvalidateRect.Y - 100, _InvalidateRect.Width + 200, _InvalidateRect.Height + 200);
-                this.Invalidate(new Region(_InvalidateRect));
+                using (Region _InvalidateRegion = new Region(_InvalidateRect))
+                    this.Invalidate(_InvalidateRegion);
             }
             else
             {

@@ -474,7 +474,10 @@ namespace IxraFen.Drawing
                 vG.InterpolationMode = InterpolationMode.HighQualityBicubic;
                 vG.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SystemDefault;
                 vG.SmoothingMode = SmoothingMode.AntiAlias;
-                vG.DrawPath(new Pen(pColor, pStrokeSize), vPath);
+                using (Pen vPen = new Pen(pColor, pStrokeSize))
+                    vG.DrawPath(vPen, vPath);
+                vPath.Dispose();
+                vM.Dispose();
             }
             return vNewBitmap;
         }
@@ -529,9 +532,9 @@ namespace IxraFen.Drawing
             {
                 // Elements whose fill or stroke is transparent keep it, so holes and unstroked
                 // shapes stay as they are. Everything else takes the replacement colour.
-                if ((element as SvgVisualElement).Fill != new SvgColourServer(Color.Transparent))
+                if (!Equals((element as SvgVisualElement).Fill, new SvgColourServer(Color.Transparent)))
                     (element as SvgVisualElement).Fill = new SvgColourServer(replaceColor);
-                if ((element as SvgVisualElement).Stroke != new SvgColourServer(Color.Transparent))
+                if (!Equals((element as SvgVisualElement).Stroke, new SvgColourServer(Color.Transparent)))
                     (element as SvgVisualElement).Stroke = new SvgColourServer(replaceColor);
 
                 pPathList.Add((element as SvgVisualElement).Path(null));
@@ -547,9 +550,9 @@ namespace IxraFen.Drawing
         {
             if (element is SvgVisualElement)
             {
-                if ((element as SvgVisualElement).Fill != new SvgColourServer(Color.Transparent))
+                if (!Equals((element as SvgVisualElement).Fill, new SvgColourServer(Color.Transparent)))
                     (element as SvgVisualElement).Fill = new SvgColourServer(replaceColor);
-                if ((element as SvgVisualElement).Stroke != new SvgColourServer(Color.Transparent))
+                if (!Equals((element as SvgVisualElement).Stroke, new SvgColourServer(Color.Transparent)))
                     (element as SvgVisualElement).Stroke = new SvgColourServer(replaceColor);
             }
             foreach (var vChildElement in element.Children)
@@ -589,6 +592,7 @@ namespace IxraFen.Drawing
                     this.SVGOriDocument.Width = pSize;
                 if (this.SVGOriDocument.Height <= 0)
                     this.SVGOriDocument.Height = pSize;
+                vSVGImage.Dispose();
                 vSVGImage = this.SVGOriDocument.Draw();
                 this.SVGOriDocument.Width = vWidth;
                 this.SVGOriDocument.Height = vHeight;
@@ -652,10 +656,8 @@ namespace IxraFen.Drawing
         {
             if (Source != null)
             {
-                using (var vStream = new MemoryStream(Source))
-                {
-                    SourceImage = new Bitmap(vStream);
-                }
+                // GDI+ reads from the stream for as long as the bitmap lives, so it is not closed.
+                SourceImage = new Bitmap(new MemoryStream(Source));
             }
             // The SVG documents are rebuilt from SVGSource and cropped as the file constructor
             // does; the restored area is kept.
@@ -726,7 +728,8 @@ namespace IxraFen.Drawing
             {
                 RectangleF vArea = this.Area;
                 // A custom area renders at that size instead of the item's own. The cached image
-                // is still reused if present, even when it was built at a different size.
+                // is still reused if present, even when it was built at a different size, and is
+                // then stretched to the area.
                 if (pCustomDrawArea != RectangleF.Empty)
                 {
                     vSVGDocument.Height = (float)(pCustomDrawArea.Height);
@@ -747,7 +750,9 @@ namespace IxraFen.Drawing
                     // so each one receives the previous result, then add layers from the filtered
                     // bitmap.
                     this.Filters.ForEach(_Filter => _Filter.Apply(this));
-                    var vTempImage = AForge.Imaging.Image.Clone((Bitmap)vSVGDocument.Draw(), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                    var vDrawnImage = vSVGDocument.Draw();
+                    var vTempImage = AForge.Imaging.Image.Clone(vDrawnImage, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                    vDrawnImage.Dispose();
                     this.Filters.ForEach(_Filter => _Filter.ApplyBeforeFilter(vTempImage, g, vArea, FilterScale, this.SVGStaticImageList));
                     this.Filters.ForEach(_Filter => vTempImage = _Filter.Apply(vTempImage));
                     this.Filters.ForEach(_Filter => _Filter.ApplyAfterFilter(vTempImage, g, vArea, FilterScale, this.SVGStaticImageList));
@@ -765,7 +770,7 @@ namespace IxraFen.Drawing
                 else
                 {
                     DrawLayer(g, ImageLayerType.Lower, vArea);
-                    g.DrawImage(this.SVGStaticImage, Rectangle.Round(vArea), 0, 0, vArea.Width, vArea.Height, GraphicsUnit.Pixel, GetImageAttribute(this.Opacity));
+                    g.DrawImage(this.SVGStaticImage, Rectangle.Round(vArea), 0, 0, this.SVGStaticImage.Width, this.SVGStaticImage.Height, GraphicsUnit.Pixel, GetImageAttribute(this.Opacity));
                     DrawLayer(g, ImageLayerType.Upper, vArea);
                 }
             }

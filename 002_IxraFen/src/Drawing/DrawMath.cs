@@ -95,6 +95,7 @@ namespace IxraFen.Drawing {
 			g.RotateTransform(angle);
 			g.TranslateTransform(-rotateAtX - dx, -rotateAtY - dy);
 			g.DrawImage(image, new PointF(dx, dy));
+			g.Dispose();
 
 			return returnBitmap;
 		}

@@ -24,12 +24,15 @@ namespace IxraFen.Drawing.Filters {
 		/// </summary>
 		public override Bitmap Apply(Bitmap pImage) {
 			if(Enabled) {
-				Bitmap lImageSource = AForge.Imaging.Image.Clone(new Bitmap(pImage.Width, pImage.Height), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+				Bitmap lBlank = new Bitmap(pImage.Width, pImage.Height);
+				Bitmap lImageSource = AForge.Imaging.Image.Clone(lBlank, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+				lBlank.Dispose();
 				using(Graphics g = Graphics.FromImage(lImageSource)) {
 					g.FillRectangle(new SolidBrush(Color.Black), new Rectangle(0, 0, lImageSource.Width, lImageSource.Height));
 				}
 
 				new Intersect(lImageSource).ApplyInPlace(pImage);
+				lImageSource.Dispose();
 			}
 			return pImage;
 		}
