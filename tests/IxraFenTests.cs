@@ -138,12 +138,19 @@ public class IxraFenTests
         language.SetLanguageCode(label, "");
         Assert.Equal("", language.GetLanguageCode(label));
         Assert.Equal("fallback", MultiLanguage.GetLanguage("", "fallback"));
+
+        // A disposed MultiLanguage no longer answers the refresh request.
+        language.Dispose();
+        button.Caption = "old";
+        MultiLanguage.CallRefreshRequest();
+        Assert.Equal("old", button.Caption);
     }
 
     [Fact]
     public void UserRightEnablesOrShowsControlsByEditType()
     {
-        UserRight right = new UserRight();
+        System.ComponentModel.Container components = new System.ComponentModel.Container();
+        UserRight right = new UserRight(components);
         Button add = new Button(), delete = new Button(), print = new Button(), free = new Button { Enabled = false };
         right.SetEditType(add, EditType.Add | EditType.Edit);
         right.SetEditType(delete, EditType.Delete);
@@ -170,6 +177,16 @@ public class IxraFenTests
         UserRight.UserRightRefreshRequest(null, new UserRight.UserRightRefreshRequestArgs(EditType.All));
         Assert.True(add.Enabled && delete.Enabled);
         Assert.True(delete.Visible);
+
+        // A user with several edit types gets every control that needs one of them.
+        right.Refresh(EditType.Browse | EditType.Delete);
+        Assert.True(delete.Enabled);
+        Assert.False(add.Enabled);
+
+        // Disposed with its form's components, it no longer answers the static request.
+        components.Dispose();
+        UserRight.UserRightRefreshRequest(null, new UserRight.UserRightRefreshRequestArgs(EditType.All));
+        Assert.False(add.Enabled);
         form.Dispose();
     }
 

@@ -235,11 +235,15 @@ namespace IxraFen.Database
             CommandInfo _Command = new CommandInfo(pCommandText, CommandType.ExecuteScalar);
             this.Execute(_Command);
 
+            // A query that ran and failed is reported, not passed off as the default value.
+            if (_Command.IsError)
+                throw new DataException(_Command.ErrorMessage);
+
             if (_Command.ResultObject != null && _Command.ResultObject != DBNull.Value)
             {
-                // This is a direct unboxing cast, so T must match the provider's type exactly; for
-                // example, COUNT(*) returns int, and asking for long throws.
-                return (T)_Command.ResultObject;
+                // A value of another type is converted; for example, COUNT(*) returns int, and
+                // asking for long gives a long.
+                return _Command.ResultObject is T ? (T)_Command.ResultObject : (T)Convert.ChangeType(_Command.ResultObject, typeof(T));
             }
 
             return pDefaultValue;
@@ -299,6 +303,7 @@ namespace IxraFen.Database
 
                                     DataSet _DataSet = new DataSet();
                                     _CommandInfo.AffectedCount = _DataAdapter.Fill(_DataSet);
+                                    _DataAdapter.SelectCommand.Dispose();
 
                                     if (_DataSet.Tables.Count > 0)
                                     {
@@ -319,6 +324,7 @@ namespace IxraFen.Database
 
                                     // 影響的資料行數
                                     _CommandInfo.AffectedCount = _Command.ExecuteNonQuery();
+                                    _Command.Dispose();
 
                                     // 使用自動編號
                                     if (_CommandInfo.UseAutoID)
@@ -331,6 +337,7 @@ namespace IxraFen.Database
                                         // Convert.ToInt64 throws, which marks the command as an
                                         // error.
                                         _CommandInfo.ResultAutoID = Convert.ToInt64(_Command.ExecuteScalar());
+                                        _Command.Dispose();
                                     }
                                 }
                                 break;
@@ -344,6 +351,7 @@ namespace IxraFen.Database
 
                                     // 取得查詢內容
                                     _CommandInfo.ResultObject = _Command.ExecuteScalar();
+                                    _Command.Dispose();
                                 }
                                 break;
                         }
@@ -421,7 +429,7 @@ namespace IxraFen.Database
         /// <returns></returns>
         public DateTime GetSystemDateTime()
         {
-            // When the query fails this returns DateTime.MinValue rather than throwing.
+            // When the query fails this throws a DataException.
             return this.ExecuteScalar<DateTime>(this._DatabaseConnection.GetCurrentDateTime());
         }
 

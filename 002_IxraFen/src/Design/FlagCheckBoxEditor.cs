@@ -28,8 +28,7 @@ namespace IxraFen.Design
         /// </summary>
         public FlagCheckBoxEditor()
         {
-            // Only the parameterless constructor turns on CheckOnClick; the editor-service
-            // constructor leaves the default of a second click.
+            // Both constructors turn on CheckOnClick, so one click toggles a flag.
             this.CheckOnClick = true;
         }
 
@@ -37,7 +36,7 @@ namespace IxraFen.Design
         /// 旗標勾選框
         /// </summary>
         /// <param name="pEditor">設計階段的介面</param>
-        public FlagCheckBoxEditor(IWindowsFormsEditorService pEditor)
+        public FlagCheckBoxEditor(IWindowsFormsEditorService pEditor) : this()
         {
             this._EditorService = pEditor;
         }

@@ -192,9 +192,26 @@ namespace IxraFen.Language
 		#endregion ObjectKey
 		#endregion Property
 
+		private EventHandler _RefreshRequestHandler;
 		public MultiLanguage()
 		{
-			OnLanguageRefreshRequest += (sender, e) => { Refresh(); };
+			// The handler on the shared static event is taken off again when this is disposed.
+			_RefreshRequestHandler = (sender, e) => { Refresh(); };
+			OnLanguageRefreshRequest += _RefreshRequestHandler;
+		}
+
+		/// <summary>
+		/// Placed on a form, the component joins the form's components and is disposed with it.
+		/// </summary>
+		public MultiLanguage(IContainer pContainer) : this()
+		{
+			pContainer.Add(this);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			OnLanguageRefreshRequest -= _RefreshRequestHandler;
+			base.Dispose(disposing);
 		}
 
 		#region IExtenderProvider 멤버

@@ -64,13 +64,31 @@ namespace IxraFen.Security
         private Dictionary<object, EditType> _EditTypeCollection = new Dictionary<object, EditType>();
 
         private Dictionary<object, SecurityType> _SecurityTypeCollection = new Dictionary<object, SecurityType>();
+
+        private EventHandler<UserRightRefreshRequestArgs> _RefreshRequestHandler;
         public UserRight()
         {
-            // Each constructed instance adds its own handler to the shared static event.
-            UserRightRefreshRequest += (sender, e) => 
+            // Each constructed instance adds its own handler to the shared static event, and
+            // takes it off again when it is disposed.
+            _RefreshRequestHandler = (sender, e) => 
             {
                 Refresh(e.Type);
             };
+            UserRightRefreshRequest += _RefreshRequestHandler;
+        }
+
+        /// <summary>
+        /// Placed on a form, the component joins the form's components and is disposed with it.
+        /// </summary>
+        public UserRight(IContainer pContainer) : this()
+        {
+            pContainer.Add(this);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            UserRightRefreshRequest -= _RefreshRequestHandler;
+            base.Dispose(disposing);
         }
 
         #region IExtenderProvider Members
@@ -188,14 +206,15 @@ namespace IxraFen.Security
                         {
                             bool _EnabledFlag = true;
                             // All turns every listed control on and None turns every one off,
-                            // whatever the control's own EditType.
+                            // whatever the control's own EditType. Otherwise a control is on when
+                            // the user holds any of the edit types it lists.
                             if (pUserEditType == EditType.All)
                                 _EnabledFlag = true;
                             else
                                 if (pUserEditType == EditType.None)
                                     _EnabledFlag = false;
                                 else
-                                _EnabledFlag = _EditType.HasFlag(pUserEditType);
+                                _EnabledFlag = (_EditType & pUserEditType) != 0;
 
 
                             // This assumes the property is a writable bool.
