@@ -36,12 +36,16 @@ namespace memdb.controls
         }
         string _Key;
 
+        // Every resource read makes a new bitmap, so the two backgrounds are read once and shared.
+        static readonly Bitmap _Background = Properties.Resources.button_background;
+        static readonly Bitmap _BackgroundHighlight = Properties.Resources.button_background_highlight;
+
         public button()
         {
             InitializeComponent();
 
             Size = new Size(180, 110);
-            this.BackgroundImage = Properties.Resources.button_background;
+            this.BackgroundImage = _Background;
             this.BackgroundImageLayout = ImageLayout.Stretch;
             this.Font = new System.Drawing.Font("Microsoft JhengHei UI", 13F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
             this.Padding = new Padding(0, 0, 0, 0);
@@ -92,13 +96,13 @@ namespace memdb.controls
             base.OnMouseEnter(e);
             // Hover swaps in the highlight background; OnMouseLeave restores the normal one, so
             // the two must stay paired.
-            this.BackgroundImage = Properties.Resources.button_background_highlight;
+            this.BackgroundImage = _BackgroundHighlight;
         }
 
         protected override void OnMouseLeave(EventArgs e)
         {
             base.OnMouseLeave(e);
-            this.BackgroundImage = Properties.Resources.button_background;
+            this.BackgroundImage = _Background;
         }
 
 

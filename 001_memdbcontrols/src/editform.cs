@@ -134,10 +134,10 @@ namespace memdb.controls
         {
             if (pAutoSizeForm)
             {
-                // Sizes the client area to the content plus the button bar, e.g. 500x300 content
-                // with a 70-high bar gives 500x370. The content's size is read before it is docked
-                // to Fill.
-                ClientSize = new Size(pControl.Width, pControl.Height + aButtonPanel.Height);
+                // Sizes the client area to the content plus the button bar and any visible search
+                // and footer panels, e.g. 500x300 content with a 70-high bar gives 500x370. The
+                // content's size is read before it is docked to Fill.
+                ClientSize = new Size(pControl.Width, pControl.Height + aButtonPanel.Height + (aSearchPanel.Visible ? aSearchPanel.Height : 0) + (aFooterPanel.Visible ? aFooterPanel.Height : 0));
             }
             aControlPanel.Controls.Clear();
             aControlPanel.Controls.Add(pControl);

@@ -55,8 +55,16 @@ namespace memdb.controls
             }
 
             // Handlers are expected to refetch the data; the default empty delegate means the call
-            // never throws when nothing is subscribed.
-            ReloadDataRequest(this, new EventArgs()); //此動作，因該要重新抓取資料
+            // never throws when nothing is subscribed. The cursor is reset even when one throws.
+            try
+            {
+                ReloadDataRequest(this, new EventArgs()); //此動作，因該要重新抓取資料
+            }
+            catch (Exception)
+            {
+                if (this.FindForm() != null) this.FindForm().Cursor = Cursors.Default;
+                throw;
+            }
 
             //將剛剛的反白的動作，恢復
             if (lastRowIndex >= 0)

@@ -56,6 +56,8 @@ namespace memdb.controls
 
         public void ClearButton()
         {
+            // The cleared buttons are disposed, which also takes them off the panel.
+            this._ButtonList.ForEach(_button => _button.Dispose());
             this._ButtonList.Clear();
             this._ShortcutList.Clear();
         }
