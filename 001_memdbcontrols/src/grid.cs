@@ -59,43 +59,40 @@ namespace memdb.controls
             try
             {
                 ReloadDataRequest(this, new EventArgs()); //此動作，因該要重新抓取資料
-            }
-            catch (Exception)
-            {
-                if (this.FindForm() != null) this.FindForm().Cursor = Cursors.Default;
-                throw;
-            }
 
-            //將剛剛的反白的動作，恢復
-            if (lastRowIndex >= 0)
-            {
-                // The old index may no longer exist after a reload, or scrolling may fail when the
-                // grid cannot show rows; any such exception is swallowed so the cursor is still
-                // reset.
-                try
+                //將剛剛的反白的動作，恢復
+                if (lastRowIndex >= 0)
                 {
-                    // The row with the saved _auto_id is made current and selected again where the
-                    // table has one, so the same record stays selected when the reload changes the
-                    // order; otherwise the old position is used.
-                    if (lastAutoId != -1)
-                        foreach (DataGridViewRow _GridRow in aMainGrid.Rows)
-                            if (_GridRow.DataBoundItem is DataRowView _View && Convert.ToInt64(_View.Row["_auto_id"]) == lastAutoId)
-                                lastRowIndex = _GridRow.Index;
-                    aMainGrid.CurrentCell = aMainGrid.Rows[lastRowIndex].Cells[aMainGrid.CurrentCell != null ? aMainGrid.CurrentCell.ColumnIndex : 0];
-                    aMainGrid.ClearSelection();
-                    aMainGrid.Rows[lastRowIndex].Selected = true;
-                    aMainGrid.FirstDisplayedScrollingRowIndex = lastRowIndex;
-                    aMainGrid.Focus();
-                }
-                catch (Exception)
-                {
+                    // The old index may no longer exist after a reload, or scrolling may fail when
+                    // the grid cannot show rows; any such exception is swallowed so the cursor is
+                    // still reset.
+                    try
+                    {
+                        // The row with the saved _auto_id is made current and selected again where
+                        // the table has one, so the same record stays selected when the reload
+                        // changes the order; otherwise the old position is used.
+                        if (lastAutoId != -1)
+                            foreach (DataGridViewRow _GridRow in aMainGrid.Rows)
+                                if (_GridRow.DataBoundItem is DataRowView _View && Convert.ToInt64(_View.Row["_auto_id"]) == lastAutoId)
+                                    lastRowIndex = _GridRow.Index;
+                        aMainGrid.CurrentCell = aMainGrid.Rows[lastRowIndex].Cells[aMainGrid.CurrentCell != null ? aMainGrid.CurrentCell.ColumnIndex : 0];
+                        aMainGrid.ClearSelection();
+                        aMainGrid.Rows[lastRowIndex].Selected = true;
+                        aMainGrid.FirstDisplayedScrollingRowIndex = lastRowIndex;
+                        aMainGrid.Focus();
+                    }
+                    catch (Exception)
+                    {
 
+                    }
                 }
             }
-
-            if (this.FindForm() != null)
+            finally
             {
-                this.FindForm().Cursor = Cursors.Default;
+                if (this.FindForm() != null)
+                {
+                    this.FindForm().Cursor = Cursors.Default;
+                }
             }
         }
 
