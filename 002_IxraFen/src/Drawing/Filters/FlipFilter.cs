@@ -42,10 +42,12 @@ namespace IxraFen.Drawing.Filters {
 
 		/// <summary>
 		/// A 32bpp ARGB copy of a layer image, as DrawImage takes of its own drawing, flipped in
-		/// place like the item by each of its FlipFilters.
+		/// place like the item by each of its FlipFilters. The fresh image it is given is disposed
+		/// once copied.
 		/// </summary>
 		public static Bitmap FlipLikeItem(DrawItem pDrawItem, Bitmap pImage) {
 			Bitmap lImage = AForge.Imaging.Image.Clone(pImage, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			pImage.Dispose();
 			pDrawItem.Filters.ForEach(_Filter => {
 				if(_Filter is FlipFilter) {
 					(_Filter as FlipFilter).ApplyAfterFilter(lImage, null, RectangleF.Empty, 1.0f, null);
