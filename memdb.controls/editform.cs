@@ -149,10 +149,10 @@ namespace memdb.controls
         /// <summary>
         /// 加入表單按鈕列 Lable 標題
         /// </summary>
-        public Label AddLabel(string pCation, bool pAlignLeft = true)
+        public Label AddLabel(string pCaption, bool pAlignLeft = true)
         {
             Label _Label = new Label();
-            _Label.Text = pCation;
+            _Label.Text = pCaption;
             _Label.TextAlign = ContentAlignment.MiddleCenter;
             _Label.AutoSize = false;
             _Label.Font = new System.Drawing.Font(this.Font.FontFamily, 15, FontStyle.Bold);

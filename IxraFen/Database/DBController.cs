@@ -36,8 +36,8 @@ namespace IxraFen.Database
         /// <summary>
         /// 以資料庫資訊來初始化資料庫物件
         /// </summary>
-        /// <param name="pDatabaeInfo">資料庫資訊</param>
-        public void Init(DatabaseInfo pDatabaeInfo)
+        /// <param name="pDatabaseInfo">資料庫資訊</param>
+        public void Init(DatabaseInfo pDatabaseInfo)
         {
             // 連線字串
             string _ConnectionString = "";
@@ -46,7 +46,7 @@ namespace IxraFen.Database
             DatabaseType _Type = DatabaseType.MSSql;
 
             // 使用 C#4.0 Enum 的 TryParse
-            Enum.TryParse<DatabaseType>(pDatabaeInfo.Type, out _Type);
+            Enum.TryParse<DatabaseType>(pDatabaseInfo.Type, out _Type);
 
             // 依照類型來取得相呼的資料庫連線實例
             switch (_Type)
@@ -55,10 +55,10 @@ namespace IxraFen.Database
                 // default rather than keeping MSSql, so that default decides which provider is
                 // chosen.
                 case DatabaseType.VistaDB:
-                    _ConnectionString = new VistaDBConnection().BuildConnectionString(pDatabaeInfo);
+                    _ConnectionString = new VistaDBConnection().BuildConnectionString(pDatabaseInfo);
                     break;
                 case DatabaseType.MSSql:
-                    _ConnectionString = new MSSqlConnection().BuildConnectionString(pDatabaeInfo);
+                    _ConnectionString = new MSSqlConnection().BuildConnectionString(pDatabaseInfo);
                     break;
                 // MySql builds no connection string, and the empty string makes the second Init
                 // return without a connection.

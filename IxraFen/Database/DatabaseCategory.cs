@@ -32,7 +32,7 @@ namespace IxraFen.Database
     public interface IDatabaseConnection
     {
 
-        string BuildConnectionString(DatabaseInfo pDatabaeInfo);
+        string BuildConnectionString(DatabaseInfo pDatabaseInfo);
 
         /// <summary>
         /// pExtra is typed as object, so each implementation decides what extra setting it accepts.

@@ -38,13 +38,13 @@ namespace IxraFen.Drawing
             this.Font = new System.Drawing.Font("Tahoma", 9F);
             this.Name = "DrawCanvas";
             this.Size = new System.Drawing.Size(336, 233);
-            this.Paint += new System.Windows.Forms.PaintEventHandler(this.DrawCavnvas_Paint);
-            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.DrawCavnvas_KeyDown);
-            this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.DrawCavnvas_KeyPress);
-            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.DrawCavnvas_MouseDown);
-            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.DrawCavnvas_MouseMove);
-            this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.DrawCavnvas_MouseUp);
-            this.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(this.DrawCavnvas_PreviewKeyDown);
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.DrawCanvas_Paint);
+            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.DrawCanvas_KeyDown);
+            this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.DrawCanvas_KeyPress);
+            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.DrawCanvas_MouseDown);
+            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.DrawCanvas_MouseMove);
+            this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.DrawCanvas_MouseUp);
+            this.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(this.DrawCanvas_PreviewKeyDown);
             this.ResumeLayout(false);
 
         }

@@ -749,7 +749,7 @@ namespace IxraFen.Drawing
         #endregion DrawBoardImage
 
 
-        private void DrawCavnvas_Paint(object sender, PaintEventArgs e)
+        private void DrawCanvas_Paint(object sender, PaintEventArgs e)
         {
             // MaxCanvasSize is rebuilt from scratch on every paint. It holds the extent of all drawn
             // items together, measured from the board's top-left corner.
@@ -903,7 +903,7 @@ namespace IxraFen.Drawing
                 });
             }//if (_SelectedUnitMasterCollection.Count > 1)
             PaintFinished.Invoke(this, new EventArgs());
-        }//private void DrawCavnvas_Paint(object sender, PaintEventArgs e)
+        }//private void DrawCanvas_Paint(object sender, PaintEventArgs e)
 
         #region GenerateNodes
         /// <summary>
@@ -1239,7 +1239,7 @@ namespace IxraFen.Drawing
         /// <summary>
         /// mouse down(DrawCanvas)
         /// </summary>
-        private void DrawCavnvas_MouseDown(object sender, MouseEventArgs e)
+        private void DrawCanvas_MouseDown(object sender, MouseEventArgs e)
         {
             RectangleF _MouseOverCheckArea = new RectangleF(e.X, e.Y, 1, 1);
 
@@ -1356,7 +1356,7 @@ namespace IxraFen.Drawing
                     UnitSelected.Invoke(this, new EventArgs());
                 }
             }//if (CanvasMode == Mode.Click)
-        }//private void DrawCavnvas_MouseDown(object sender, MouseEventArgs e)
+        }//private void DrawCanvas_MouseDown(object sender, MouseEventArgs e)
 
         private void SelectUnitGroup(DrawItem pUnit, bool pDeselect = false)
         {
@@ -1388,12 +1388,12 @@ namespace IxraFen.Drawing
                 }//if (_SameDeselect.Count() > 0)
             }
         }
-        #region DrawCavnvas_MouseUp
+        #region DrawCanvas_MouseUp
 
         /// <summary>
         /// drop
         /// </summary>
-        private void DrawCavnvas_MouseUp(object sender, MouseEventArgs e)
+        private void DrawCanvas_MouseUp(object sender, MouseEventArgs e)
         {
             if (ControlMovingMode)
             {
@@ -1431,7 +1431,7 @@ namespace IxraFen.Drawing
                 UnitSelected.Invoke(this, new EventArgs());
             }
         }
-        #endregion DrawCavnvas_MouseUp
+        #endregion DrawCanvas_MouseUp
 
 
         private void CreateUnitFromSelectedArea()
@@ -1548,11 +1548,11 @@ namespace IxraFen.Drawing
 
         bool _ItemMoved = false;
 
-        #region DrawCavnvas_MouseMove
+        #region DrawCanvas_MouseMove
         /// <summary>
         /// DrawCanvas mouse move
         /// </summary>
-        private void DrawCavnvas_MouseMove(object sender, MouseEventArgs e)
+        private void DrawCanvas_MouseMove(object sender, MouseEventArgs e)
         {
             Cursor = GetDefaultCursor();
             if (ControlMovingMode && ControlMovingMouseDown)
@@ -1692,9 +1692,9 @@ namespace IxraFen.Drawing
             }
 
 
-        }//private void DrawCavnvas_MouseMove(object sender, MouseEventArgs e)
+        }//private void DrawCanvas_MouseMove(object sender, MouseEventArgs e)
 
-        #endregion DrawCavnvas_MouseMove
+        #endregion DrawCanvas_MouseMove
 
         public void MoveNode(Direction pDirection, int pCount = 1)
         {
@@ -1853,20 +1853,20 @@ namespace IxraFen.Drawing
                         _Bottom = Math.Max(_Bottom, _Unit.GetArea().Bottom);
                         _Right = Math.Max(_Right, _Unit.GetArea().Right);
                     });
-                    RectangleF _NewRect1 = new RectangleF(_Left, _Top, _Right - _Left, _Bottom - _Top);
+                    RectangleF _GroupRect = new RectangleF(_Left, _Top, _Right - _Left, _Bottom - _Top);
                     // The group is never laid out smaller than the minimum item size.
-                    if (_NewRect1.Width < UnitMinSize.Width)
-                        _NewRect1.Width = UnitMinSize.Width;
-                    if (_NewRect1.Height < UnitMinSize.Height)
-                        _NewRect1.Height = UnitMinSize.Height;
+                    if (_GroupRect.Width < UnitMinSize.Width)
+                        _GroupRect.Width = UnitMinSize.Width;
+                    if (_GroupRect.Height < UnitMinSize.Height)
+                        _GroupRect.Height = UnitMinSize.Height;
 
                     if (_RowCount.Count > 0 && _ColCount.Count > 0)
                     {
-                        _Left = _NewRect1.Left;
-                        _Top = _NewRect1.Top;
+                        _Left = _GroupRect.Left;
+                        _Top = _GroupRect.Top;
                         Int32 _UnitCount = 1;
-                        float _Width = _NewRect1.Width / _ColCount.Count;
-                        float _Height = _NewRect1.Height / _RowCount.Count;
+                        float _Width = _GroupRect.Width / _ColCount.Count;
+                        float _Height = _GroupRect.Height / _RowCount.Count;
                         // Members are placed in GroupIndex order, left to right. The walk moves
                         // down a row after as many members as there are columns.
                         _ColUnit.ToList().ForEach(_Unit =>
@@ -1884,7 +1884,7 @@ namespace IxraFen.Drawing
                             if (_UnitCount > _ColCount.Count)
                             {
                                 _UnitCount = 1;
-                                _Left = _NewRect1.Left;
+                                _Left = _GroupRect.Left;
                                 _Top += _Height;
                             }
                             else
@@ -1959,9 +1959,9 @@ namespace IxraFen.Drawing
                             RectangleF _NewRect = ResizeNode(pDirection, _Unit.GetArea(), _NewPoint, new SizeF(), ref _MinWidth, ref _MinHeight);
                             if (Control.ModifierKeys == Keys.Shift)
                                 _NewRect = _Unit.KeepRatio(_NewRect, pDirection);
-                            int _RowCount3 = 0;
-                            int _ColCount3 = 0;
-                            RectangleF _GroupRect = GetGroupRect(_Unit, ref _RowCount3, ref _ColCount3);
+                            int _RowCount = 0;
+                            int _ColCount = 0;
+                            RectangleF _GroupRect = GetGroupRect(_Unit, ref _RowCount, ref _ColCount);
 
                             // The minimum flags are raised when the whole group, not the member,
                             // falls below the minimum size.
@@ -2025,21 +2025,21 @@ namespace IxraFen.Drawing
 
         #endregion 函式
 
-        #region DrawCavnvas_KeyDown
-        private void DrawCavnvas_KeyDown(object sender, KeyEventArgs e)
+        #region DrawCanvas_KeyDown
+        private void DrawCanvas_KeyDown(object sender, KeyEventArgs e)
         {
         }
-        #endregion DrawCavnvas_KeyDown
+        #endregion DrawCanvas_KeyDown
 
-        #region DrawCavnvas_KeyPress
-        private void DrawCavnvas_KeyPress(object sender, KeyPressEventArgs e)
+        #region DrawCanvas_KeyPress
+        private void DrawCanvas_KeyPress(object sender, KeyPressEventArgs e)
         {
 
         }
-        #endregion DrawCavnvas_KeyPress
+        #endregion DrawCanvas_KeyPress
 
         #region OnPreviewKeyDown
-        private void DrawCavnvas_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
+        private void DrawCanvas_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
             if (e.KeyCode == Keys.Left)
             {

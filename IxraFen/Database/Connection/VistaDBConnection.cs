@@ -11,14 +11,14 @@ namespace IxraFen.Database.Connection
         /// <summary>
         /// 以資料庫資訊物件來建置資料庫連線字串
         /// </summary>
-        /// <param name="pDatabaeInfo"></param>
+        /// <param name="pDatabaseInfo"></param>
         /// <returns></returns>
-        public string BuildConnectionString(DatabaseInfo pDatabaeInfo)
+        public string BuildConnectionString(DatabaseInfo pDatabaseInfo)
         {
-            return this.BuildConnectionString(pDatabaeInfo.Server,
-                pDatabaeInfo.Database,
-                pDatabaeInfo.User,
-                pDatabaeInfo.Password,
+            return this.BuildConnectionString(pDatabaseInfo.Server,
+                pDatabaseInfo.Database,
+                pDatabaseInfo.User,
+                pDatabaseInfo.Password,
                 null);
         }
 

@@ -18,7 +18,7 @@ namespace IxraFen.Drawing.Filters {
 		public int Size = 10;
 
 		[System.NonSerialized]
-		private Bitmap _ShadowImage = null;
+		private Bitmap _StrokeImage = null;
 
 		public StrokeFilter() {
 			Name = "stroke";
@@ -71,14 +71,14 @@ namespace IxraFen.Drawing.Filters {
 			if(Enabled) {
 				float tWidth = pDrawItem.Area.Width, tHeight = pDrawItem.Area.Height;
 				
-				_ShadowImage = FlipFilter.FlipLikeItem(pDrawItem, pDrawItem.GetStrokeImage(Value, false, tWidth, tHeight, 5));
+				_StrokeImage = FlipFilter.FlipLikeItem(pDrawItem, pDrawItem.GetStrokeImage(Value, false, tWidth, tHeight, 5));
 			}
 			base.Apply(pDrawItem);
 		}
 
 		public override void ApplyAfterFilter(Bitmap pImage, Graphics pGraphics, RectangleF pArea, float pScale, System.Collections.Generic.List<DrawItem.DrawImageLayer> pLayerList) {
 			if(Enabled) {
-				if(_ShadowImage == null) return;
+				if(_StrokeImage == null) return;
 
 				DrawItem.DrawImageLayer tLayer = new DrawItem.DrawImageLayer();
 				tLayer.Type = DrawItem.ImageLayerType.Lower;
@@ -86,11 +86,11 @@ namespace IxraFen.Drawing.Filters {
 				tLayer.Index = 800;
 				pLayerList.Add(tLayer);
 
-				RectangleF lSource = new RectangleF(0, 0, _ShadowImage.Width, _ShadowImage.Height);
+				RectangleF lSource = new RectangleF(0, 0, _StrokeImage.Width, _StrokeImage.Height);
 
 				// The layer takes the cached bitmap itself, with no copy, so the layer and this
 				// filter share one bitmap.
-				tLayer.Image = _ShadowImage;
+				tLayer.Image = _StrokeImage;
 			}
 		}
 
