@@ -199,7 +199,7 @@ namespace memdb.controls
                 // and search controls are present then, or null for an empty panel.
                 pButton.Click += (x, y) =>
                 {
-                    Control useControl = null, useExtra = null, useSearch = null;
+                    Control useExtra = null, useSearch = null;
                     if (aExtraPanel.Controls.Count > 0) useExtra = aExtraPanel.Controls[0];
                     if (aSearchPanel.Controls.Count > 0) useSearch = aSearchPanel.Controls[0];
                     if (aControlPanel.Controls.Count > 0) pClickEvent(pButton, new ButtonClickArgs(aControlPanel.Controls[0], useExtra, useSearch, this, pButton, pArgs, null));

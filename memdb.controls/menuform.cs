@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace memdb.controls
@@ -64,7 +63,7 @@ namespace memdb.controls
 
         public void AddButtonSpace(int pCount)
         {
-            for (int num = 0; num < pCount; num++)
+            for (int i = 0; i < pCount; i++)
             {
                 this.AddButton(new buttonspace(), "", null, null, true, "");
             }
@@ -132,7 +131,7 @@ namespace memdb.controls
         {
             this.aButtonPanel.Controls.Clear();
             this._ShortcutList.Clear();
-            if (this._ButtonList.Count<button>() > 0)
+            if (this._ButtonList.Count > 0)
             {
                 int _Index = 0;
                 int _X = this.getLeftPosition();
@@ -174,7 +173,7 @@ namespace memdb.controls
                 // Bottom is measured inside the panel, so the title height and a 20 px margin are
                 // added. With two rows: 30 + 120 + 90 + 45 + 20 = 305. The form only grows here
                 // and never shrinks.
-                int height = this.aTitle.Height + this._ButtonList.Last<button>().Bottom + 20;
+                int height = this.aTitle.Height + this._ButtonList.Last().Bottom + 20;
                 if (height > base.ClientSize.Height)
                 {
                     base.ClientSize = new System.Drawing.Size(base.ClientSize.Width, height);
@@ -186,8 +185,7 @@ namespace memdb.controls
         {
             // KeyPreview lets the form see keys first. Only KeyCode is matched, so modifiers are
             // ignored.
-            bool flag = this._ShortcutList.ContainsKey(e.KeyCode);
-            if (flag)
+            if (this._ShortcutList.ContainsKey(e.KeyCode))
             {
                 this._ShortcutList[e.KeyCode].PerformClick();
             }
@@ -199,7 +197,7 @@ namespace memdb.controls
             if (!string.IsNullOrEmpty(pPath)) ShowPath();
             Title = pTitle;
 
-            this.Show((IWin32Window)pParent);
+            this.Show(pParent);
         }
     }
 }

@@ -763,7 +763,7 @@ namespace IxraFen.Drawing
 
             RectangleF _RedrawRect = GetRedrawArea(new RectangleF(0, 0, Width, Height));
 
-            object _TargetGraphicObject = TargetGraphic.Clip;
+            Region _TargetGraphicClip = TargetGraphic.Clip;
 
             TargetGraphic.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             TargetGraphic.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SystemDefault;
@@ -864,7 +864,7 @@ namespace IxraFen.Drawing
 
             // The clip saved before drawing is put back only when the board alone is shown.
             if (ShowBoardOnly)
-                TargetGraphic.Clip = (Region)_TargetGraphicObject;
+                TargetGraphic.Clip = _TargetGraphicClip;
 
             //有作選取動作時框線(選單筆或多筆)
             if (_SelectedArea != Rectangle.Empty)

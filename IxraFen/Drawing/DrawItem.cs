@@ -568,7 +568,7 @@ namespace IxraFen.Drawing
         /// </summary>
         public Bitmap GetSVGImage(int pSize)
         {
-            Bitmap vSVGImage = new Bitmap(pSize, pSize); ;
+            Bitmap vSVGImage = new Bitmap(pSize, pSize);
             if (this.SVGOriDocument != null)
             {
                 int vWidth = (int)this.SVGOriDocument.Width;
@@ -602,8 +602,7 @@ namespace IxraFen.Drawing
 
         public RectangleF GetArea()
         {
-            var vArea = Area;
-            return vArea;
+            return Area;
         }
 
         public bool IsNoDraw()
@@ -732,14 +731,14 @@ namespace IxraFen.Drawing
                 // then stretched to the area.
                 if (pCustomDrawArea != RectangleF.Empty)
                 {
-                    vSVGDocument.Height = (float)(pCustomDrawArea.Height);
-                    vSVGDocument.Width = (float)(pCustomDrawArea.Width);
+                    vSVGDocument.Height = pCustomDrawArea.Height;
+                    vSVGDocument.Width = pCustomDrawArea.Width;
                     vArea = pCustomDrawArea;
                 }
                 else
                 {
-                    vSVGDocument.Height = (float)(_Area.Height);
-                    vSVGDocument.Width = (float)(_Area.Width);
+                    vSVGDocument.Height = _Area.Height;
+                    vSVGDocument.Width = _Area.Width;
                     vArea = Area;
                 }
                 if (this.SVGStaticImage == null)

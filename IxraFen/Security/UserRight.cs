@@ -133,7 +133,7 @@ namespace IxraFen.Security
                     _EditTypeCollection.Remove(clientObject);
             }
             else
-                _EditTypeCollection[clientObject] = (EditType)key;
+                _EditTypeCollection[clientObject] = key;
 
         }
 
@@ -164,7 +164,7 @@ namespace IxraFen.Security
             }
             else
             {
-                _SecurityTypeCollection[clientObject] = (SecurityType)key;
+                _SecurityTypeCollection[clientObject] = key;
             }
         }
         #endregion

@@ -81,7 +81,7 @@ namespace IxraFen.Drawing.Filters {
 				tLayer.Type = DrawItem.ImageLayerType.Lower;
 				// The layer is drawn beneath the item. Index 900 orders it against other lower
 				// layers, such as the stroke at 800.
-				tLayer.Index = 900;
+				tLayer.Index = DrawItem.LAYER_INDEX_SHADOW;
 				pLayerList.Add(tLayer);
 
 				RectangleF lSource = new RectangleF(0, 0, pImage.Width, pImage.Height);

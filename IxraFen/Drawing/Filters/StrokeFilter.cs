@@ -83,10 +83,8 @@ namespace IxraFen.Drawing.Filters {
 				DrawItem.DrawImageLayer tLayer = new DrawItem.DrawImageLayer();
 				tLayer.Type = DrawItem.ImageLayerType.Lower;
 				// This lower layer has index 800, while the shadow uses 900.
-				tLayer.Index = 800;
+				tLayer.Index = DrawItem.LAYER_INDEX_EDGE;
 				pLayerList.Add(tLayer);
-
-				RectangleF lSource = new RectangleF(0, 0, _StrokeImage.Width, _StrokeImage.Height);
 
 				// The layer takes the cached bitmap itself, with no copy, so the layer and this
 				// filter share one bitmap.
