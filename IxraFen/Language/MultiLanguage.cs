@@ -57,18 +57,18 @@ namespace IxraFen.Language
 		/// </summary>
 		public static string GetLanguage(string pKey, string pDefault = "")
 		{
-			string newKey = pDefault;
+			string newValue = pDefault;
 
 			if (!String.IsNullOrEmpty(pKey) && LanguageCollection.ContainsKey(pKey))
 			{
-				newKey = LanguageCollection[pKey];
+				newValue = LanguageCollection[pKey];
 			}
 			else
 			{
 				OnMissingLanguage(new KeyValuePair<string, string>(pKey, pDefault));
 			}
 
-			return newKey;
+			return newValue;
 		}
 
 		/// <summary>
