@@ -721,11 +721,10 @@ namespace IxraFen.Drawing
         public void DrawImage(Graphics g, RectangleF pCustomDrawArea)
         {
             // A custom area, when given, takes the place of the item's own.
-            RectangleF vDrawArea = pCustomDrawArea != RectangleF.Empty ? pCustomDrawArea : this._Area;
+            RectangleF vArea = pCustomDrawArea != RectangleF.Empty ? pCustomDrawArea : this._Area;
             var vSVGDocument = this.SVGDocument;
             if (vSVGDocument != null)
             {
-                RectangleF vArea = this.Area;
                 // A custom area renders at that size instead of the item's own. The cached image
                 // is still reused if present, even when it was built at a different size, and is
                 // then stretched to the area.
@@ -733,13 +732,11 @@ namespace IxraFen.Drawing
                 {
                     vSVGDocument.Height = pCustomDrawArea.Height;
                     vSVGDocument.Width = pCustomDrawArea.Width;
-                    vArea = pCustomDrawArea;
                 }
                 else
                 {
                     vSVGDocument.Height = _Area.Height;
                     vSVGDocument.Width = _Area.Width;
-                    vArea = Area;
                 }
                 if (this.SVGStaticImage == null)
                 {
@@ -776,7 +773,7 @@ namespace IxraFen.Drawing
             else if (this.SourceImage != null)
             {
                 // An item made from a bitmap has no SVG document and draws its picture instead.
-                g.DrawImage(this.SourceImage, Rectangle.Round(vDrawArea), 0, 0, this.SourceImage.Width, this.SourceImage.Height, GraphicsUnit.Pixel, GetImageAttribute(this.Opacity));
+                g.DrawImage(this.SourceImage, Rectangle.Round(vArea), 0, 0, this.SourceImage.Width, this.SourceImage.Height, GraphicsUnit.Pixel, GetImageAttribute(this.Opacity));
             }
             // The caption box is filled over whatever was drawn above, in the same area. It uses
             // white when no BackColor is set and appends Description on a second line.
@@ -784,11 +781,11 @@ namespace IxraFen.Drawing
             {
                 if (this.BackColor == Color.Empty)
                 {
-                    g.FillRectangle(new SolidBrush(Color.White), vDrawArea.Left, vDrawArea.Top, vDrawArea.Width, vDrawArea.Height);
+                    g.FillRectangle(new SolidBrush(Color.White), vArea.Left, vArea.Top, vArea.Width, vArea.Height);
                 }
                 else
                 {
-                    g.FillRectangle(new SolidBrush(this.BackColor), vDrawArea.Left, vDrawArea.Top, vDrawArea.Width, vDrawArea.Height);
+                    g.FillRectangle(new SolidBrush(this.BackColor), vArea.Left, vArea.Top, vArea.Width, vArea.Height);
                 }
                 if (!string.IsNullOrEmpty(this.Text))
                 {
@@ -798,9 +795,9 @@ namespace IxraFen.Drawing
                     var vStr = this.Text;
                     if (!string.IsNullOrEmpty(this.Description))
                         vStr += "\r\n" + this.Description;
-                    g.DrawString(vStr, new Font("Tahoma", 12), new SolidBrush(Color.Black), vDrawArea, vFormat);
+                    g.DrawString(vStr, new Font("Tahoma", 12), new SolidBrush(Color.Black), vArea, vFormat);
                 }
-                g.DrawRectangle(new Pen(Color.Black), Rectangle.Round(vDrawArea));
+                g.DrawRectangle(new Pen(Color.Black), Rectangle.Round(vArea));
             }
         }
 
